@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Management;
+using System.Text;
+using System.Threading;
+using System.Diagnostics;
+
+namespace TermHdd
+{
+    class Program
+    {
+        static void Main(string[] args)
+        {
+            try
+            {
+                // The folder argument is joined by plain concatenation, so it must end with a
+                // backslash or the file name is glued onto the last folder name.
+                string outputFileName = string.Format("{0}hdd_temp.tmp", args.Length == 0 ? @"C:\Backup\" : args[0]);
+                File.AppendAllText(outputFileName, GetDisksTemperatures(), Encoding.Default);
+                outputFileName = string.Format("{0}proc_usage.tmp", args.Length == 0 ? @"C:\Backup\" : args[0]);
+                File.AppendAllText(outputFileName, GetProcessorUsage(), Encoding.Default);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(string.Format("Error: {0}", ex.Message));
+            }
+            return;
+        }
+
+        public static string GetDisksTemperatures()
+        {
+            string sTemp = "";
+            try
+            {
+                List<string> sTemperatures = new List<string>();
+
+                var query = new ManagementObjectSearcher(@"root\WMI", "SELECT * FROM MSStorageDriver_ATAPISmartData");
+                ManagementObjectCollection queryCollection = query.Get();
+
+                foreach (ManagementObject mo in queryCollection)
+                {
+                    byte[] smartData = (byte[])mo.GetPropertyValue("VendorSpecific");
+
+                    // If no 0xC2 byte is present, IndexOf returns -1 and index + 5 reads byte 4
+                    // instead of failing.
+                    int index = Array.IndexOf(smartData, (byte)0xC2);
+
+                    // The reading is the byte five past the attribute ID, e.g. ID at 2 gives byte
+                    // 7.
+                    sTemperatures.Add(smartData[index + 5].ToString());
+                    sTemp = sTemp + smartData[index + 5].ToString() + " *C, ";
+                }
+
+                // Drops the trailing ", " left after the last disk; no disks gives an empty
+                // string.
+                sTemp = sTemp.Trim().Trim(',');
+            }
+            catch (Exception ex)
+            {
+                // On failure the error message is written to the file in place of temperatures.
+                sTemp = ex.Message;
+            }
+
+            return sTemp;
+        }
+
+        public static bool IsWin8_OrGreater()
+        {
+            var os = Environment.OSVersion;
+            var ver = os.Version;
+            // Version 6.2 and above selects the utility counter.
+            return (ver.Major > 6) || ((ver.Major == 6) && (ver.Minor >= 2));
+        }
+
+        public static string GetProcessorUsage()
+        {
+            PerformanceCounter pcpu = new PerformanceCounter();
+            pcpu.CategoryName = "Processor Information";
+            pcpu.CounterName = IsWin8_OrGreater() ? "% Processor Utility" : "% Processor Time";
+            pcpu.InstanceName = "_Total";
+
+            // will always start at 0
+            float firstValue = pcpu.NextValue();
+            // Two samples a second apart are needed because the first call has no earlier sample
+            // to compare against.
+            System.Threading.Thread.Sleep(1000);
+            // now matches task manager reading
+            float secondValue = pcpu.NextValue();
+
+            return string.Format("{0}",(int)secondValue);
+        }
+    }
+}
