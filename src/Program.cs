@@ -14,11 +14,9 @@ namespace TermHdd
         {
             try
             {
-                // The folder argument is joined by plain concatenation, so it must end with a
-                // backslash or the file name is glued onto the last folder name.
-                string outputFileName = string.Format("{0}hdd_temp.tmp", args.Length == 0 ? @"C:\Backup\" : args[0]);
+                string outputFileName = Path.Combine(args.Length == 0 ? @"C:\Backup\" : args[0], "hdd_temp.tmp");
                 File.AppendAllText(outputFileName, GetDisksTemperatures(), Encoding.Default);
-                outputFileName = string.Format("{0}proc_usage.tmp", args.Length == 0 ? @"C:\Backup\" : args[0]);
+                outputFileName = Path.Combine(args.Length == 0 ? @"C:\Backup\" : args[0], "proc_usage.tmp");
                 File.AppendAllText(outputFileName, GetProcessorUsage(), Encoding.Default);
             }
             catch (Exception ex)
@@ -42,9 +40,9 @@ namespace TermHdd
                 {
                     byte[] smartData = (byte[])mo.GetPropertyValue("VendorSpecific");
 
-                    // If no 0xC2 byte is present, IndexOf returns -1 and index + 5 reads byte 4
-                    // instead of failing.
+                    // A disk with no 0xC2 byte (IndexOf returns -1) is skipped.
                     int index = Array.IndexOf(smartData, (byte)0xC2);
+                    if (index < 0) continue;
 
                     // The reading is the byte five past the attribute ID, e.g. ID at 2 gives byte
                     // 7.
