@@ -15,9 +15,9 @@ namespace TermHdd
             try
             {
                 string outputFileName = Path.Combine(args.Length == 0 ? @"C:\Backup\" : args[0], "hdd_temp.tmp");
-                File.AppendAllText(outputFileName, GetDisksTemperatures(), Encoding.Default);
+                File.AppendAllText(outputFileName, GetDisksTemperatures() + Environment.NewLine, Encoding.Default);
                 outputFileName = Path.Combine(args.Length == 0 ? @"C:\Backup\" : args[0], "proc_usage.tmp");
-                File.AppendAllText(outputFileName, GetProcessorUsage(), Encoding.Default);
+                File.AppendAllText(outputFileName, GetProcessorUsage() + Environment.NewLine, Encoding.Default);
             }
             catch (Exception ex)
             {
@@ -40,8 +40,12 @@ namespace TermHdd
                 {
                     byte[] smartData = (byte[])mo.GetPropertyValue("VendorSpecific");
 
-                    // A disk with no 0xC2 byte (IndexOf returns -1) is skipped.
+                    // Attribute IDs stand at 2, 14, 26, ...; a disk with no 0xC2 ID is skipped.
                     int index = Array.IndexOf(smartData, (byte)0xC2);
+                    while (index >= 0 && index % 12 != 2)
+                    {
+                        index = Array.IndexOf(smartData, (byte)0xC2, index + 1);
+                    }
                     if (index < 0) continue;
 
                     // The reading is the byte five past the attribute ID, e.g. ID at 2 gives byte

@@ -1,7 +1,6 @@
-// Stand-in for System.Diagnostics.PerformanceCounter, as Windows performance counters do not exist
-// here. NextValue reads the machine's CPU times (the "cpu" line of /proc/stat) and gives the share
-// of time spent busy, all but idle and iowait, since the previous call, in percent; the first call
-// gives 0.
+// Stand-in for System.Diagnostics.PerformanceCounter: Windows performance counters are not here.
+// NextValue gives the percent of CPU time, from the "cpu" line of /proc/stat, spent busy (all but
+// idle and iowait) since the previous call; the first call gives 0.
 using System.IO;
 
 namespace System.Diagnostics

@@ -26,11 +26,8 @@ namespace TermHdd.Tests
         private static void AddDisk(string wmiData, string disk, int attributeAt, byte temperature)
         {
             byte[] smartData = new byte[512];
-            if (attributeAt >= 0)
-            {
-                smartData[attributeAt] = 0xC2;
-                smartData[attributeAt + 5] = temperature;
-            }
+            smartData[attributeAt] = 0xC2;
+            smartData[attributeAt + 5] = temperature;
             string folder = Directory.CreateDirectory(Path.Combine(wmiData, "MSStorageDriver_ATAPISmartData", disk)).FullName;
             File.WriteAllBytes(Path.Combine(folder, "VendorSpecific"), smartData);
         }
@@ -40,7 +37,7 @@ namespace TermHdd.Tests
         {
             string wmiData = NewFolder();
             AddDisk(wmiData, "disk1", 2, 35);
-            AddDisk(wmiData, "disk2", -1, 0);
+            AddDisk(wmiData, "disk2", 7, 0);
             AddDisk(wmiData, "disk3", 50, 41);
             string folder = NewFolder();
 
@@ -48,7 +45,7 @@ namespace TermHdd.Tests
             string usage = File.ReadAllText(Path.Combine(folder, "proc_usage.tmp"));
             Assert.Equal("", Run(wmiData, folder));
 
-            Assert.Equal("35 *C, 41 *C35 *C, 41 *C", File.ReadAllText(Path.Combine(folder, "hdd_temp.tmp")));
+            Assert.Equal("35 *C, 41 *C\n35 *C, 41 *C\n", File.ReadAllText(Path.Combine(folder, "hdd_temp.tmp")));
             string both = File.ReadAllText(Path.Combine(folder, "proc_usage.tmp"));
             Assert.StartsWith(usage, both);
             Assert.InRange(int.Parse(usage), 0, 100);
